@@ -1,4 +1,3 @@
-using BayatGames.SaveGameFree;
 using System;
 using System.Collections;
 using System.Collections.Generic;

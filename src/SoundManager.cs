@@ -103,7 +103,7 @@ public class SoundManager : MonoBehaviour
     {
         switch (_sound)
         {
-            case eSound.btn:
+            case eSound.click:
                 // Only the button sound is mapped, and it always uses the first clip.
                 fx.PlayOneShot(fxClipList[0]);
                 break;
