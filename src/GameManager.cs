@@ -112,8 +112,6 @@ public class GameManager : MonoBehaviour
 
         player.OnDead();
         enemySpawner.StopSpawnAndRemoveAll();
-        CheckResult();
-        GiveReward(1);
         UIManager.Instance.SetLevelUI();
         map.StopScaleDown();
     }

@@ -134,7 +134,6 @@ public class UIManager : MonoBehaviour {
         btn_stop.onClick.AddListener(
             () => {
                 GameManager.Instance.GameOver();
-                ShowUI(eGameState.result);
             });
 
         txt_playerNum = inGame.Find("txt_playerNum").GetComponent<Text>();
