@@ -1097,9 +1097,9 @@ public class UIManager : MonoBehaviour {
     /// </summary>
     public void BuySkin (int _index) {
         if(DataManager.Instance.money >= GameData.skinCosts[_index]) {
+            DataManager.Instance.skinArr[_index] = true;
             DataManager.Instance.MoneySubtract(GameData.skinCosts[_index]);
 
-            DataManager.Instance.skinArr[_index] = true;
             ClickSkin(_index);
             SelectSkin();
 
