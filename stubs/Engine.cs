@@ -85,7 +85,8 @@ namespace UnityEngine
             foreach (var i in invokes.Where(i => i.due <= Time.time).ToList())
             {
                 invokes.Remove(i);
-                if (i.owner) Send(i.owner, i.method);
+                if (i.owner && Method(i.owner.GetType(), i.method) == null) Debug.LogError("Trying to Invoke method: " + i.owner.GetType().Name + "." + i.method + " couldn't be called.");
+                else if (i.owner) Send(i.owner, i.method);
             }
             foreach (var c in coroutines.ToList()) if (!c.done && c.steppedFrame != frame && Ready(c)) Advance(c);
             coroutines.RemoveAll(c => c.done);
@@ -226,13 +227,10 @@ namespace UnityEngine
             c.destroyed = true;
         }
 
-        internal static Object Find(Type type)
+        internal static Object[] FindAll(Type type)
         {
-            foreach (var go in objects)
-                if (go.Live)
-                    foreach (var c in go.components)
-                        if (type.IsInstanceOfType(c) && !c.destroyed && (!(c is Behaviour b) || b.enabled)) return c;
-            return null;
+            return objects.Where(go => go.Live).SelectMany(go => go.components)
+                .Where(c => type.IsInstanceOfType(c) && !c.destroyed && (!(c is Behaviour b) || b.enabled)).ToArray<Object>();
         }
 
         /// <summary>Copies a hierarchy, maps references into it to the copy, places and awakens it.</summary>

@@ -27,7 +27,8 @@ namespace UnityEngine
             return Engine.Instantiate(original, position, rotation);
         }
         public static void Destroy(Object obj, float t = 0f) { Engine.Destroy(obj, t); }
-        public static Object FindObjectOfType(Type type) { return Engine.Find(type); }
+        public static Object FindObjectOfType(Type type) { return Engine.FindAll(type).FirstOrDefault(); }
+        public static Object[] FindObjectsOfType(Type type) { return Engine.FindAll(type); }
     }
 
     public class GameObject : Object
