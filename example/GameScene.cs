@@ -10,6 +10,8 @@ using UnityEngine.UI;
 public class GameScene
 {
     public const float FloeRadius = 4f;
+    /// <summary>The drifting scenery's layer, the only one the area effector pushes.</summary>
+    public const int SceneryLayer = 8;
     public readonly Dictionary<string, GameObject> roots = new Dictionary<string, GameObject>();
 
     /// <summary>An object by its path from a root, such as UI/menu/btn_start.</summary>
@@ -273,6 +275,7 @@ public class GameScene
         for (int i = 0; i < 4; i++)
         {
             var drift = Make("drift" + i, subObject, typeof(Rigidbody2D), typeof(CircleCollider2D));
+            drift.layer = SceneryLayer;
             drift.GetComponent<Rigidbody2D>().drag = 0.5f;
         }
         var onObject = Make("onObject", map).transform;
@@ -290,6 +293,9 @@ public class GameScene
             objCtrl.OnDeadAnimation = DeathEffects();
         }
         var effector = Make("moveEffector", map, typeof(SubObjectCtrl), typeof(AreaEffector2D));
+        var push = effector.GetComponent<AreaEffector2D>();
+        push.useColliderMask = true;
+        push.colliderMask = 1 << SceneryLayer;
         var area = effector.AddComponent<BoxCollider2D>();
         area.size = new Vector2(22, 22);
         area.isTrigger = true;

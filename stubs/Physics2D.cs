@@ -1,6 +1,6 @@
 // Stand-in for the engine's plain 2D physics, written from the scripts' calls: bodies moved by
 // velocity and forces with drag, circle and box contacts with their trigger and collision messages,
-// the area effector and ray casts. Solid bodies are not pushed apart.
+// the area effector (with its collider mask) and ray casts. Solid bodies are not pushed apart.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -57,6 +57,8 @@ namespace UnityEngine
         public float forceAngle;
         public float forceMagnitude;
         public float forceVariation;
+        public bool useColliderMask;
+        public int colliderMask = -1;
     }
 
     public class Collision2D
@@ -101,6 +103,7 @@ namespace UnityEngine
                     var effector = effectorSide.GetComponent<AreaEffector2D>();
                     var body = other.attachedRigidbody;
                     if (!effectorSide.isTrigger || !effector || !effector.enabled || !body) continue;
+                    if (effector.useColliderMask && (effector.colliderMask & (1 << other.gameObject.layer)) == 0) continue;
                     float magnitude = effector.forceMagnitude + Random.Range(-effector.forceVariation, effector.forceVariation);
                     float angle = effector.forceAngle * Mathf.Deg2Rad;
                     body.force += new Vector2((float)Math.Cos(angle), (float)Math.Sin(angle)) * magnitude;

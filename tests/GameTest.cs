@@ -8,7 +8,7 @@ using Xunit;
 
 /// <summary>
 /// Each test starts from an empty scene, game time 0, no input, no saved prefs, a seeded Random and
-/// a store that answers unpaid; Build makes the example's scene and plays its first frame.
+/// a store that answers unpaid; Build makes the example's scene and plays its first frames.
 /// </summary>
 public abstract class GameTest
 {
@@ -29,7 +29,7 @@ public abstract class GameTest
     {
         scene = GameScene.Build();
         host = new Host(scene, TextWriter.Null);
-        Engine.Frame(Host.FrameTime);
+        Wait(0.1f);
     }
 
     protected static void Wait(float seconds) { Engine.Play(seconds, Host.FrameTime); }
@@ -50,10 +50,10 @@ public abstract class GameTest
         Assert.True(GameManager.Instance.isPlaying);
     }
 
-    /// <summary>Puts a fighter or object beyond the floe's edge; the next fixed step finds it has left.</summary>
+    /// <summary>Puts a fighter or object beyond the floe's edge; the next fixed step finds that it has left.</summary>
     protected static void PushOff(Component c)
     {
         c.transform.position = new Vector3(GameScene.FloeRadius + 1.5f, 0, 0);
-        Engine.Frame(Host.FrameTime);
+        Wait(Engine.FixedStep);
     }
 }
