@@ -67,10 +67,12 @@ public class FightTests : GameTest
     public void FullMeterTriplesTheNextPushAndEmpties()
     {
         var rival = ReadyWithRivalInFront();
+        Player.anim.SetSpriteData(23);
         Player.powerValue = 0.96f;
         float speed = SwingAt(rival);
 
         Assert.InRange(speed, 3.3f, 3.65f);
+        Assert.Contains(Enumerable.Range(0, 4), i => Get<ParticleSystemRenderer>("GameManager/Effect/hit/hit" + i).material?.name == "skul");
         Assert.True(Player.powerValue < 0.05f);
         Assert.False(Player.transform.Find("powerIdleEffect").gameObject.activeSelf);
     }
@@ -113,6 +115,21 @@ public class FightTests : GameTest
         Assert.DoesNotContain(rival, Rivals);
         Wait(1f);
         Assert.False(rival);
+    }
+
+    [Fact]
+    public void RivalThatBumpedAnotherGetsTheKillWhenItFalls()
+    {
+        Build();
+        StartRound();
+        EnemyCtrl bumper = Rivals[0], bumped = Rivals[1];
+        bumper.transform.position = bumped.transform.position + new Vector3(0.3f, 0);
+        Wait(Engine.FixedStep);
+        Assert.Same(bumper.transform, bumped.lastAttackPlayer);
+
+        PushOff(bumped);
+        Assert.Equal(0.5f, bumper.transform.localScale.x, 3);
+        Assert.Equal(0, Player.killCount.GetKillCount());
     }
 
     [Fact]
@@ -182,7 +199,7 @@ public class FightTests : GameTest
         Assert.Equal(1, (int)Data.playerLevel);
         Assert.Equal(90, (int)Data.money);
         Assert.True(Active("UI/result/img_win"));
-        Assert.Single(Enumerable.Range(0, 3).Where(i => Active("UI/result/winEffects/winEffects" + i)));
+        Assert.Single(Enumerable.Range(0, 3), i => Active("UI/result/winEffects/winEffects" + i));
     }
 
     [Fact]

@@ -111,6 +111,24 @@ public class RoundTests : GameTest
     }
 
     [Fact]
+    public void LevelStepsDownForLowPlacesUpForHighOnesWithinZeroAndTopTitle()
+    {
+        Build();
+        var game = GameManager.Instance;
+        foreach (var (place, level, expected) in new[] { (0, 0, 0), (2, 10, 9), (5, 10, 10), (7, 10, 11), (9, 98, 98) })
+        {
+            game.playerRanking = place;
+            Data.playerLevel = level;
+            game.CheckResult();
+            Assert.Equal(expected, (int)Data.playerLevel);
+        }
+        Assert.Equal(1, (int)Data.totallevelDown);
+        Assert.Equal(1, (int)Data.totallevelUp);
+        Assert.Equal(11, (int)Data.bestLevel);
+        Assert.Equal("Shark 9", GameData.GetLevelString(98));
+    }
+
+    [Fact]
     public void QuestSkinWhoseGoalIsMetUnlocksWithPopup()
     {
         ObscuredPrefs.SetInt("totalKill", 100);
