@@ -224,6 +224,7 @@ namespace UnityEngine
                 if (m.awakened) Send(m, "OnDestroy");
                 m.CancelInvoke();
             }
+            if (c is Behaviour b) awakeOrder.Remove(b);
             c.destroyed = true;
         }
 
