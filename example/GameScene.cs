@@ -60,7 +60,7 @@ public class GameScene
         return go;
     }
 
-    static GameObject Make(string name, Transform parent, params Type[] types)
+    internal static GameObject Make(string name, Transform parent, params Type[] types)
     {
         var go = new GameObject(name);
         go.transform.SetParent(parent, false);

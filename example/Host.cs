@@ -11,7 +11,7 @@ public class Host
 {
     public const float FrameTime = 1f / 60f;
     readonly GameScene scene;
-    readonly TextWriter output;
+    protected readonly TextWriter output;
 
     public Host(GameScene _scene, TextWriter _output)
     {
@@ -31,7 +31,7 @@ public class Host
         if (Application.quitRequested) output.WriteLine("quit");
     }
 
-    public void Command(string line)
+    public virtual void Command(string line)
     {
         string[] words = line.Split(' ');
         float Number(int i) { return float.Parse(words[i], CultureInfo.InvariantCulture); }
@@ -135,7 +135,7 @@ public class Host
         return string.Format(CultureInfo.InvariantCulture, "{0} at ({1:F2}, {2:F2}) scale {3:F2} {4}", name, t.position.x, t.position.y, t.localScale.x, dead ? "dead" : "alive");
     }
 
-    static Transform[] Children(Transform t)
+    protected static Transform[] Children(Transform t)
     {
         return Enumerable.Range(0, t.childCount).Select(t.GetChild).ToArray();
     }
