@@ -207,7 +207,7 @@ public class DataManager : MonoBehaviour {
         public override System.Type BindToType(string assemblyName, string typeName)
         {
             string name = new AssemblyName(assemblyName).Name;
-            if (name != typeof(object).Assembly.GetName().Name
+            if (name != typeof(object).Assembly.GetName().Name && name != "mscorlib"
                 && name != typeof(DataManager).Assembly.GetName().Name
                 && name != rootType.Assembly.GetName().Name)
             {

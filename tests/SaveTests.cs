@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using CodeStage.AntiCheat.ObscuredTypes;
@@ -12,6 +13,7 @@ public class SaveTests : GameTest
     {
         public int wins;
         public string[] names;
+        public List<string> tags;
     }
 
     static DataManager LoneDataManager()
@@ -54,10 +56,11 @@ public class SaveTests : GameTest
     [Fact]
     public void SaveObjectAndLoadObjectRestoreASerializableObject()
     {
-        DataManager.SaveObject("progress", new Progress { wins = 3, names = new[] { "a", "b" } });
+        DataManager.SaveObject("progress", new Progress { wins = 3, names = new[] { "a", "b" }, tags = new List<string> { "c" } });
         var back = DataManager.LoadObject<Progress>("progress");
         Assert.Equal(3, back.wins);
         Assert.Equal(new[] { "a", "b" }, back.names);
+        Assert.Equal(new[] { "c" }, back.tags);
 
         Assert.Equal(0, DataManager.LoadObject<Progress>("missing").wins);
         ObscuredPrefs.SetString("broken", "not base64!");
