@@ -42,10 +42,11 @@ public class WeaponsDemo : Host
         output.WriteLine("> " + line);
         var guns = Object.FindObjectsOfType(typeof(GunStock)).Select(g => ((Component)g).transform).ToArray();
         var parts = Children(guns.Last()).Prepend(guns.Last());
+        var components = parts.Select(p => p.GetComponent<GunComponent>()).Where(p => p);
         switch (word)
         {
-            case "pickup": foreach (var part in parts.Select(p => p.GetComponent<GunComponent>()).Where(p => p)) part.OnPickup(); break;
-            case "drop": foreach (var part in parts.Select(p => p.GetComponent<GunComponent>()).Where(p => p)) part.OnDrop(); break;
+            case "pickup": foreach (var part in components) part.OnPickup(); break;
+            case "drop": foreach (var part in components) part.OnDrop(); break;
             case "fire":
                 foreach (var barrel in parts.Select(p => p.GetComponent<GunBarrel>()).Where(p => p)) barrel.OnFire();
                 parts.First(p => p.GetComponent<GunMuzzle>()).gameObject.SetActive(true);
