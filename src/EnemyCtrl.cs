@@ -329,6 +329,7 @@ public class EnemyCtrl : MonoBehaviour
         // Clears onPower so the next full meter plays the burst again.
         onPower = false;
         powerValue = 0;
+        CancelInvoke("HideFullAndShowIdleEffect");
 
         powerFullEffect.gameObject.SetActive(false);
         powerIdleEffect.gameObject.SetActive(false);

@@ -340,6 +340,7 @@ public class PlayerCtrl : MonoBehaviour
     {
         onPower = false;
         powerValue = 0;
+        CancelInvoke("HideFullAndShowIdleEffect");
         UIManager.Instance.SetPowerSlider();
 
         powerFullEffect.gameObject.SetActive(false);
