@@ -39,6 +39,8 @@ public class OnObjectCtrl : MonoBehaviour
 
     public void ActiveObj()
     {
+        CancelInvoke("Deactive");
+        StopAllCoroutines();
         render.color = Color.white;
         transform.Rotate(0, 0, Random.Range(0f, 360f));
         transform.localScale = new Vector3(defaultScale, defaultScale, defaultScale);
