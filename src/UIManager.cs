@@ -593,13 +593,13 @@ public class UIManager : MonoBehaviour {
                 // Row labels count down from the top, (10 - i), so row 9 reads "1" and row 0 reads
                 // "10". The three highest-placed rows get coloured labels. These labels are
                 // written only here, and ResetResult never touches txt_rank.
-                rank.GetChild(i).Find("txt_rank").GetComponentInChildren<Text>().text = "<color=red>" + (10-i) + "th</color>";
+                rank.GetChild(i).Find("txt_rank").GetComponentInChildren<Text>().text = "<color=red>" + (10-i) + "st</color>";
             }
             else if(i == 8) {
-                rank.GetChild(i).Find("txt_rank").GetComponentInChildren<Text>().text = "<color=yellow>" + (10-i) + "th</color>";
+                rank.GetChild(i).Find("txt_rank").GetComponentInChildren<Text>().text = "<color=yellow>" + (10-i) + "nd</color>";
             }
             else if (i == 7) {
-                rank.GetChild(i).Find("txt_rank").GetComponentInChildren<Text>().text = "<color=lime>" + (10-i) + "th</color>";
+                rank.GetChild(i).Find("txt_rank").GetComponentInChildren<Text>().text = "<color=lime>" + (10-i) + "rd</color>";
             }
             else {
                 rank.GetChild(i).Find("txt_rank").GetComponentInChildren<Text>().text = (10-i) + "th";
