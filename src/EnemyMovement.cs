@@ -66,7 +66,7 @@ public class EnemyMovement : MonoBehaviour
             return;
         }
 
-        scaleValue -= decreasValue;
+        scaleValue = Mathf.Max(scaleValue - decreasValue, 0);
         timer += Time.deltaTime;
 
         if (GameManager.Instance.isPlaying)

@@ -119,6 +119,7 @@ namespace UnityEngine
         public const float Deg2Rad = PI / 180f;
         public static float Atan2(float y, float x) { return (float)Math.Atan2(y, x); }
         public static float Abs(float f) { return Math.Abs(f); }
+        public static float Max(float a, float b) { return Math.Max(a, b); }
         public static float Clamp01(float f) { return f < 0 ? 0 : f > 1 ? 1 : f; }
         public static float Lerp(float a, float b, float t) { return a + (b - a) * Clamp01(t); }
     }
