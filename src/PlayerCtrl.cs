@@ -89,6 +89,7 @@ public class PlayerCtrl : MonoBehaviour
         ResetSize();
         killCount.ResetKilled();
         transform.position = Vector2.zero;
+        lastPos = transform.position;
         GetComponent<Rigidbody2D>().velocity = Vector2.zero;
         isDead = false;
         anim.Play(eAnimState.move, true);
@@ -104,6 +105,7 @@ public class PlayerCtrl : MonoBehaviour
         ResetSize();
         killCount.ResetKilled();
         transform.position = GameManager.Instance.enemySpawner.GetRandomPointForPlayer();
+        lastPos = transform.position;
         GetComponent<Rigidbody2D>().velocity = Vector2.zero;
         isDead = false;
 
