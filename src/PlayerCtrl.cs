@@ -182,6 +182,7 @@ public class PlayerCtrl : MonoBehaviour
     //攻撃（剣を振る）
     public void Attack()
     {
+        StopSwing();
         swingCoroutine = StartCoroutine(Swing());
     }
     IEnumerator Swing()
