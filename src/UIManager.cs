@@ -698,6 +698,8 @@ public class UIManager : MonoBehaviour {
         img_level.sprite = spriteData.levelSprite[(int)DataManager.Instance.playerLevel / 9];
     }
 
+    Coroutine hideAddReward;
+
     public void ShowAddReward (int reward) {
         txt_addReward.text = "+ " + reward;
 
@@ -705,13 +707,15 @@ public class UIManager : MonoBehaviour {
         txt_addReward.transform.parent.GetComponent<CanvasGroup>().alpha = 1;
         txt_addReward.transform.parent.gameObject.SetActive(true);
 
-        StartCoroutine(HideAddReward());
+        if (hideAddReward != null) {
+            StopCoroutine(hideAddReward);
+        }
+        hideAddReward = StartCoroutine(HideAddReward());
     }
 
     /// <summary>
-    /// Waits 0.5 s, then lowers alpha by 0.01 per frame for 2 s. The fade speed therefore depends
-    /// on frame rate: at 60 fps alpha reaches 0 after 100 frames (about 1.7 s), while at 30 fps it
-    /// is still 0.4 when the panel is hidden.
+    /// Waits 0.5 s, then lowers alpha by 0.6 per second (0.01 a frame at 60 fps) for 2 s, so alpha
+    /// reaches 0 after about 1.7 s at any frame rate, before the panel is hidden.
     /// </summary>
     IEnumerator HideAddReward () {
         float timer = 0;
@@ -720,7 +724,7 @@ public class UIManager : MonoBehaviour {
 
         while (timer < 2) {
             timer += Time.deltaTime;
-            txt_addReward.transform.parent.GetComponent<CanvasGroup>().alpha -= 0.01f;
+            txt_addReward.transform.parent.GetComponent<CanvasGroup>().alpha -= 0.6f * Time.deltaTime;
             yield return null;
         }
 
