@@ -66,9 +66,8 @@ public class EnemyCtrl : MonoBehaviour
         UIManager.Instance.SetOtherPlayersData(userData.username, transform);
         userData.kills = 0;
 
-        // The integer Random.Range excludes its upper bound, giving 0-24, the same count as
-        // DataManager.SKIN_NUM.
-        anim.SetSpriteData(Random.Range(0, 25));
+        // The integer Random.Range excludes its upper bound, giving 0-24.
+        anim.SetSpriteData(Random.Range(0, DataManager.SKIN_NUM));
 
         onPower = false;
         powerValue = 0;

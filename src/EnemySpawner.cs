@@ -134,7 +134,7 @@ public class EnemySpawner : MonoBehaviour
         }
         else
         {
-            level = Random.Range(0, 98);
+            level = Random.Range(0, DataManager.MAX_LEVEL);
         }
 
         enemy.GetComponent<EnemyCtrl>().SetUserData(username, level);

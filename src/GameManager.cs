@@ -199,11 +199,11 @@ public class GameManager : MonoBehaviour
         }
         else if (playerRanking >= 7)
         {
-            if (DataManager.Instance.playerLevel < 98)
+            if (DataManager.Instance.playerLevel < DataManager.MAX_LEVEL)
             {
                 if(playerRanking == 0)
                 {
-                    if (DataManager.Instance.playerLevel + 2 < 98)
+                    if (DataManager.Instance.playerLevel + 2 < DataManager.MAX_LEVEL)
                     {
                         DataManager.Instance.playerLevel += 2;
                         DataManager.Instance.totallevelUp += 2;
@@ -228,9 +228,9 @@ public class GameManager : MonoBehaviour
     }
     public void CheckSkinQuest()
     {
-        // 4 * 5 + 5 = 25, the length of GameData.skinCosts. Skins already owned are skipped, so
-        // each unlock popup shows once.
-        for (int i = 0; i < 4 * 5 + 5; i++)
+        // SKIN_NUM is the length of GameData.skinCosts. Skins already owned are skipped, so each
+        // unlock popup shows once.
+        for (int i = 0; i < DataManager.SKIN_NUM; i++)
         {
             if (DataManager.Instance.skinArr[i] == true)
                 continue;
