@@ -115,7 +115,7 @@ public class EnemySpawner : MonoBehaviour
 
         currentEnemyCount++;
         Vector2 spawnPos = GetSpawnPoint();
-        GameObject enemy = Instantiate(Enemy, spawnPos, Quaternion.identity) as GameObject;
+        GameObject enemy = Instantiate(Enemy, spawnPos, Quaternion.identity);
         enemy.transform.Rotate(0f, 0f, Random.Range(0f, 360f));
 
         string username = DataManager.Instance.GetComponent<UserNameData>().GetRandomUserName();

@@ -55,7 +55,7 @@ public class PlayerCtrl : MonoBehaviour
     }
     public void Start()
     {
-        anim.SetSpriteData((int)DataManager.Instance.selectedSkin);
+        anim.SetSpriteData(DataManager.Instance.selectedSkin);
     }
     void Update()
     {
@@ -139,7 +139,7 @@ public class PlayerCtrl : MonoBehaviour
 
         UserData _data = new UserData();
         _data.username = DataManager.Instance.playerName;
-        _data.level = (int)DataManager.Instance.playerLevel;
+        _data.level = DataManager.Instance.playerLevel;
         _data.kills = killCount.GetKillCount();
 
         GameManager.Instance.AddRank(_data);
@@ -170,7 +170,7 @@ public class PlayerCtrl : MonoBehaviour
         StopAllCoroutines();
         UserData _data = new UserData();
         _data.username = DataManager.Instance.playerName;
-        _data.level = (int)DataManager.Instance.playerLevel;
+        _data.level = DataManager.Instance.playerLevel;
         _data.kills = killCount.GetKillCount();
 
         GameManager.Instance.AddRank(_data);

@@ -485,13 +485,13 @@ public class UIManager : MonoBehaviour {
                 }
 
                 if (GameManager.Instance.playerRanking == i) {
-                    rank.GetChild(i).Find("img_level").GetComponent<Image>().sprite = spriteData.levelSprite[(int)DataManager.Instance.playerLevel / 9];
-                    rank.GetChild(i).Find("txt_level").GetComponent<Text>().text = GameData.GetLevelString((int)DataManager.Instance.playerLevel);
+                    rank.GetChild(i).Find("img_level").GetComponent<Image>().sprite = spriteData.levelSprite[DataManager.Instance.playerLevel / 9];
+                    rank.GetChild(i).Find("txt_level").GetComponent<Text>().text = GameData.GetLevelString(DataManager.Instance.playerLevel);
                     rank.GetChild(i).GetComponent<Image>().sprite = playerBarSpr;
                     rank.GetChild(i).GetComponent<Image>().color = Color.white;
                     rank.GetChild(i).Find("txt_level").GetComponentInChildren<Text>().color = playerLevelTxtColor;
 
-                    rank.GetChild(i).Find("txt_money").GetComponent<Text>().text = "+ " + ((i * 10 + GameManager.Instance.ranking[i].kills * 10) * ((bool)DataManager.Instance.isVIP ? 2 : 1));
+                    rank.GetChild(i).Find("txt_money").GetComponent<Text>().text = "+ " + ((i * 10 + GameManager.Instance.ranking[i].kills * 10) * (DataManager.Instance.isVIP ? 2 : 1));
                 }
             }
             else {
@@ -522,13 +522,13 @@ public class UIManager : MonoBehaviour {
                 }
 
                 if (GameManager.Instance.playerRanking == i) {
-                    rank.GetChild(i).Find("img_level").GetComponent<Image>().sprite = spriteData.levelSprite[(int)DataManager.Instance.playerLevel / 9];
-                    rank.GetChild(i).Find("txt_level").GetComponent<Text>().text = GameData.GetLevelString((int)DataManager.Instance.playerLevel);
+                    rank.GetChild(i).Find("img_level").GetComponent<Image>().sprite = spriteData.levelSprite[DataManager.Instance.playerLevel / 9];
+                    rank.GetChild(i).Find("txt_level").GetComponent<Text>().text = GameData.GetLevelString(DataManager.Instance.playerLevel);
                     rank.GetChild(i).GetComponent<Image>().sprite = playerBarSpr;
                     rank.GetChild(i).GetComponent<Image>().color = Color.white;
                     rank.GetChild(i).Find("txt_level").GetComponentInChildren<Text>().color = playerLevelTxtColor;
 
-                    rank.GetChild(i).Find("txt_money").GetComponent<Text>().text = "+ " + ((i * 10 + GameManager.Instance.ranking[i].kills * 10) * ((bool)DataManager.Instance.isVIP ? 2 : 1));
+                    rank.GetChild(i).Find("txt_money").GetComponent<Text>().text = "+ " + ((i * 10 + GameManager.Instance.ranking[i].kills * 10) * (DataManager.Instance.isVIP ? 2 : 1));
 
                     Debug.Log(DataManager.Instance.isVIP);
                 }
@@ -694,8 +694,8 @@ public class UIManager : MonoBehaviour {
     }
 
     public void SetLevelUI () {
-        txt_level.text = GameData.GetLevelString((int)DataManager.Instance.playerLevel);
-        img_level.sprite = spriteData.levelSprite[(int)DataManager.Instance.playerLevel / 9];
+        txt_level.text = GameData.GetLevelString(DataManager.Instance.playerLevel);
+        img_level.sprite = spriteData.levelSprite[DataManager.Instance.playerLevel / 9];
     }
 
     Coroutine hideAddReward;
@@ -968,7 +968,7 @@ public class UIManager : MonoBehaviour {
                 // A cost of exactly 100 marks a VIP skin. For a VIP player its lock icon is hidden
                 // below even when skinArr has it unowned.
                 itemList[tmp].transform.Find("img_vip").gameObject.SetActive(GameData.skinCosts[i] == 100);
-                itemList[tmp].transform.Find("img_select").gameObject.SetActive((int)DataManager.Instance.selectedSkin == i);
+                itemList[tmp].transform.Find("img_select").gameObject.SetActive(DataManager.Instance.selectedSkin == i);
                 itemList[tmp].transform.Find("img_lock").gameObject.SetActive(!DataManager.Instance.skinArr[i]);
 
                 if(GameData.skinCosts[i] == 100 && DataManager.Instance.isVIP) {
@@ -1162,7 +1162,7 @@ public class UIManager : MonoBehaviour {
         stat.Find("right").Find("totalKill").GetComponent<Text>().text = DataManager.Instance.totalKill.ToString();
         stat.Find("right").Find("totalHit").GetComponent<Text>().text = DataManager.Instance.totalHit.ToString();
         stat.Find("right").Find("totalHitByEnemy").GetComponent<Text>().text = DataManager.Instance.totalHitByEnemy.ToString();
-        stat.Find("right").Find("bestLevel").GetComponent<Text>().text = GameData.GetLevelString((int)DataManager.Instance.bestLevel);
+        stat.Find("right").Find("bestLevel").GetComponent<Text>().text = GameData.GetLevelString(DataManager.Instance.bestLevel);
         stat.Find("right").Find("totallevelUp").GetComponent<Text>().text = DataManager.Instance.totallevelUp.ToString();
         stat.Find("right").Find("totallevelDown").GetComponent<Text>().text = DataManager.Instance.totallevelDown.ToString();
         // One decimal place, for example 12.34 reads "12.3m".
