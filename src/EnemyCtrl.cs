@@ -106,9 +106,9 @@ public class EnemyCtrl : MonoBehaviour
         _audioSource.PlayOneShot(plungeSound);
     }
 
-    public void SetUserData(string _useranem, int _level)
+    public void SetUserData(string _username, int _level)
     {
-        userData.username = _useranem;
+        userData.username = _username;
         userData.level = _level;
     }
 

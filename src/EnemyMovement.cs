@@ -73,13 +73,13 @@ public class EnemyMovement : MonoBehaviour
         {
             var toTargetVector = (targetPos - (Vector2)transform.position);
             var targetDistance = toTargetVector.magnitude;
-            Vector2 toTargetVectorNormailzed = toTargetVector.normalized;
+            Vector2 toTargetVectorNormalized = toTargetVector.normalized;
             float rotateSpeed = 4f;
             // Length is capped at 1, so the push weakens inside one unit of the target.
             Vector2 movePos = Vector2.ClampMagnitude(toTargetVector, 1);
 
             //회전값을 목표로 이동방향을 바라볼 수 있게
-            float angle = Mathf.Atan2(toTargetVectorNormailzed.y, toTargetVectorNormailzed.x) * Mathf.Rad2Deg;
+            float angle = Mathf.Atan2(toTargetVectorNormalized.y, toTargetVectorNormalized.x) * Mathf.Rad2Deg;
 
             
 

@@ -244,17 +244,17 @@ public class GameManager : MonoBehaviour
             }
         }
     }
-    public void GiveReward(int mutliple = 1)
+    public void GiveReward(int multiple = 1)
     {
         // The payout is 10 per place point plus 10 per kill, times the multiplier, then doubled
         // for VIP. Place 9 with 3 kills for a VIP at x1 gives (90 + 30) * 2 = 240.
-        DataManager.Instance.MoneyAdd((10 * playerRanking + 10 * player.killCount.GetKillCount()) * mutliple * (DataManager.Instance.isVIP ? 2 : 1));
+        DataManager.Instance.MoneyAdd((10 * playerRanking + 10 * player.killCount.GetKillCount()) * multiple * (DataManager.Instance.isVIP ? 2 : 1));
     }
-    public void GiveRewardWithUI(int mutliple = 1)
+    public void GiveRewardWithUI(int multiple = 1)
     {
-        DataManager.Instance.MoneyAdd((10 * playerRanking + 10 * player.killCount.GetKillCount()) * mutliple * (DataManager.Instance.isVIP ? 2 : 1));
+        DataManager.Instance.MoneyAdd((10 * playerRanking + 10 * player.killCount.GetKillCount()) * multiple * (DataManager.Instance.isVIP ? 2 : 1));
         // Uses the same formula as GiveReward and must be kept in step with it.
-        UIManager.Instance.ShowAddReward((10 * playerRanking + 10 * player.killCount.GetKillCount()) * mutliple * (DataManager.Instance.isVIP ? 2 : 1));
+        UIManager.Instance.ShowAddReward((10 * playerRanking + 10 * player.killCount.GetKillCount()) * multiple * (DataManager.Instance.isVIP ? 2 : 1));
     }
     public void GoMain(bool isSoundOn = true)
     {

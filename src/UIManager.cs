@@ -659,7 +659,7 @@ public class UIManager : MonoBehaviour {
 
     SpriteData spriteData;
 
-    private void DiableCurrentCanvas () {
+    private void DisableCurrentCanvas () {
         switch (curGameState) {
             case eGameState.menu:
                 menu.GetComponent<Canvas>().enabled = false;
