@@ -227,13 +227,10 @@ public class EnemyCtrl : MonoBehaviour
     public IEnumerator ScaleDown()
     {
         float growFactor = 0.1f;
-        float timer = 0;
         // Shrinks 0.1 scale per second on each axis until x reaches zero or the object is
         // destroyed.
         while (transform.localScale.x > 0)
         {
-            timer += Time.deltaTime;
-
             transform.localScale -= new Vector3(1f, 1f, 1f) * Time.deltaTime * growFactor;
             yield return null;
         }

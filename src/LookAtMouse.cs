@@ -121,10 +121,9 @@ public class LookAtMouse : MonoBehaviour
             {
                 float h = Mathf.Atan2(normalized.y, normalized.x);
                 float interpolation = 8;
-                Vector2 dir = pointB - pointA;
                 // The offset is longer than minDist here, so clamping to 1 gives a unit vector and
                 // push strength does not grow with drag length.
-                Vector2 direction = Vector2.ClampMagnitude(dir, 1);
+                Vector2 direction = Vector2.ClampMagnitude(offset, 1);
 
                 arrow.RotateArrow(Quaternion.Euler(0, 0, h * Mathf.Rad2Deg));
                 // Eases toward the drag angle. At 60 fps, 8/60 is about 0.13 of the remaining turn

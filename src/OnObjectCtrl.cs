@@ -76,12 +76,10 @@ public class OnObjectCtrl : MonoBehaviour
     public IEnumerator ScaleDown()
     {
         float growFactor = 0.15f;
-        float timer = 0;
         float alpha = 1f;
         Color tmpColor = Color.white;
         while (this.transform.localScale.x > 0.0f)
         {
-            timer += Time.deltaTime;
             this.transform.localScale -= new Vector3(1, 1, 1) * Time.deltaTime * growFactor;
             alpha -= Time.deltaTime;
             tmpColor.a = alpha;
